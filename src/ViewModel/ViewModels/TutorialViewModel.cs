@@ -1,0 +1,69 @@
+using System;
+using pccleaner.Helper;
+using pccleaner.ViewModels;
+using AlbeLix.Commands;
+using pccleaner.Properties;
+using PritaNix.Controls.Dialogs.BeldaTor.Interfaces;
+using System.Windows;
+
+namespace pccleaner.ViewModel.ViewModels
+{
+    /// <summary>
+    /// View model of the tutorial popup. Its only result is OK.
+    /// </summary>
+    public class TutorialViewModel : SerializableBaseViewModel, IBeldaTorResultCommand, IDisposable
+    {
+        public RelayCommandGeneric<Object> CloseCommand
+        {
+            get { return new RelayCommandGeneric<object>(Close, a => true); }
+        }
+
+        public int ZIndexMessageBoxPanel => 101;
+
+        [field: NonSerialized]
+        public event ButtonClicked ButtonClicked;
+
+        /// <summary>
+        /// A handler is attached to both the main window's event and this one.
+        /// </summary>
+        event ButtonClicked IBeldaTorResultCommand.ButtonClicked
+        {
+            add { VMContainer.Get<MainWindowViewModel>().ButtonClicked += value; ButtonClicked += value; }
+            remove { VMContainer.Get<MainWindowViewModel>().ButtonClicked -= value; ButtonClicked -= value; }
+        }
+
+        [NonSerialized]
+        private bool disposedValue;
+
+        /// <summary>
+        /// OK reaches subscribers before the main window closes the popup.
+        /// </summary>
+        private void Close(Object obj)
+        {
+            Console.WriteLine("Close");
+            ButtonClicked?.Invoke(MessageBoxResult.OK, new MessageBoxResultArgs(MessageBoxResult.OK));
+            VMContainer.Get<MainWindowViewModel>().ClosePopup();
+        }
+
+        /// <summary>
+        /// This only marks the instance disposed. Later calls do nothing.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposedValue)
+            {
+                disposedValue = true;
+            }
+        }
+
+        ~TutorialViewModel()
+        {
+            Dispose(disposing: false);
+        }
+
+        public void Dispose()
+        {
+            Dispose(disposing: true);
+        }
+    }
+}
