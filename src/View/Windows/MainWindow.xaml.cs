@@ -38,14 +38,13 @@ namespace pccleaner.View.Windows
         {
             switch (arg1)
             {
-                case ViewModelEventEnum.Create:
-                    // Only Create swaps the DataContext; Update and Delete leave the current one
+                case ViewModelEventEnum.Added:
+                    // Only Added swaps the DataContext; Removed leaves the current one
                     // in place.
                     DataContext = arg2;
                     break;
 
-                case ViewModelEventEnum.Delete:
-                case ViewModelEventEnum.Update:
+                case ViewModelEventEnum.Removed:
                 default:
                     break;
             }

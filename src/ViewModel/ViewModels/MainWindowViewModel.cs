@@ -593,7 +593,7 @@ namespace pccleaner.ViewModel.ViewModels
             List<RuleViewModel> ValidLanvenexRules = new List<RuleViewModel>();
             List<RuleViewModel> ManualRules = new List<RuleViewModel>();
 
-            foreach (RuleViewModel ruleViewModel in Rules)
+            foreach (RuleViewModel ruleViewModel in (IEnumerable<RuleViewModel>)rules ?? Rules)
             {
                 if (!(ruleViewModel.Active)) { continue; }
 
@@ -606,7 +606,7 @@ namespace pccleaner.ViewModel.ViewModels
                     ProgressMultiplyer++;
                     // Predefined rules go in their own list so they always run before the user's
                     // manual rules.
-                    if (ruleViewModel.PredefinedLanvenexRule)
+                    if (ruleViewModel.PredefinedCobiRule)
                     {
                         ValidLanvenexRules.Add(ruleViewModel);
                     }
@@ -619,7 +619,7 @@ namespace pccleaner.ViewModel.ViewModels
 
             // Explicitly passed files, such as those dropped on the desktop icon, are filtered
             // here. Folder sources are filtered per folder below with their own setting.
-            files = FileHelper.FilterBlacklist(files);
+            files = FileHelper.FilterBlacklist(files, true);
 
             List<FileOperationViewModel> fileOperations = FileOperationViewModel.CreateFileOperations(files, allowDeletes);
             List<FileOperationViewModel> defaultSourcesOperations = new List<FileOperationViewModel>();
@@ -1078,7 +1078,7 @@ namespace pccleaner.ViewModel.ViewModels
             }, false);
         }
 
-        public void SaveState(object obj)
+        public void SaveState(object obj = null)
         {
             pccleaner.Model.Rules.Serializer.Save(this);
         }

@@ -1,5 +1,5 @@
-using AlbeLix.Commands;
-using PritaNix.Controls.Dialogs.BeldaTor.Interfaces;
+using AbCommons.Commands;
+using AbGui.Controls.Dialogs.AbMessageBox.Interfaces;
 using pccleaner.Helper;
 using pccleaner.Properties;
 using pccleaner.ViewModels;
@@ -19,7 +19,7 @@ namespace pccleaner.ViewModel.ViewModels
     /// category lists are edited in place only when Close runs.
     /// </summary>
     [Serializable]
-    public class NewExtensionsViewModel : SerializableBaseViewModel, IBeldaTorResultCommand
+    public class NewExtensionsViewModel : SerializableBaseViewModel, IAbMessageBoxResultCommand
     {
         public RelayCommandGeneric<Object> CloseCommand
         {
@@ -183,7 +183,7 @@ namespace pccleaner.ViewModel.ViewModels
         /// Subscribing through the interface also hooks the main window's ButtonClicked, so a
         /// handler receives both sources. Remove undoes both.
         /// </summary>
-        event ButtonClicked IBeldaTorResultCommand.ButtonClicked
+        event ButtonClicked IAbMessageBoxResultCommand.ButtonClicked
         {
             add { VMContainer.Get<MainWindowViewModel>().ButtonClicked += value; ButtonClicked += value; }
             remove { VMContainer.Get<MainWindowViewModel>().ButtonClicked -= value; ButtonClicked -= value; }

@@ -483,7 +483,7 @@ namespace pccleaner.ViewModel.ViewModels
                 mainVm.Rules.Clear();
                 mainVm.Sources.Clear();
                 mainVm.Extensions = new NewExtensionsViewModel();
-                DefaultRules.CreateDefaultCobiRules(mainVm);
+                DefaultRules.CreateDefaultLanvenexRules(mainVm);
                 mainVm.InvokePropertyChanged("Rules");
                 mainVm.InvokePropertyChanged("Sources");
                 mainVm.SaveState(null);

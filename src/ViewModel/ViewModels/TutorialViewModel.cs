@@ -1,9 +1,9 @@
 using System;
 using pccleaner.Helper;
 using pccleaner.ViewModels;
-using AlbeLix.Commands;
+using AbCommons.Commands;
 using pccleaner.Properties;
-using PritaNix.Controls.Dialogs.BeldaTor.Interfaces;
+using AbGui.Controls.Dialogs.AbMessageBox.Interfaces;
 using System.Windows;
 
 namespace pccleaner.ViewModel.ViewModels
@@ -11,7 +11,7 @@ namespace pccleaner.ViewModel.ViewModels
     /// <summary>
     /// View model of the tutorial popup. Its only result is OK.
     /// </summary>
-    public class TutorialViewModel : SerializableBaseViewModel, IBeldaTorResultCommand, IDisposable
+    public class TutorialViewModel : SerializableBaseViewModel, IAbMessageBoxResultCommand, IDisposable
     {
         public RelayCommandGeneric<Object> CloseCommand
         {
@@ -26,7 +26,7 @@ namespace pccleaner.ViewModel.ViewModels
         /// <summary>
         /// A handler is attached to both the main window's event and this one.
         /// </summary>
-        event ButtonClicked IBeldaTorResultCommand.ButtonClicked
+        event ButtonClicked IAbMessageBoxResultCommand.ButtonClicked
         {
             add { VMContainer.Get<MainWindowViewModel>().ButtonClicked += value; ButtonClicked += value; }
             remove { VMContainer.Get<MainWindowViewModel>().ButtonClicked -= value; ButtonClicked -= value; }

@@ -436,7 +436,8 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
                     // The blacklist is applied before the merge, so a blacklisted file from a
                     // condition never reaches additionalOperations through this path.
-                    FileHelper.FilterBlacklist(additionalFilesByConditions, false);
+                    var allowedFiles = FileHelper.FilterBlacklist(additionalFilesByConditions, false);
+                    additionalFilesByConditions.RemoveAll(op => !allowedFiles.Contains(op.StartingPath));
 
 
                     // Contains and Remove go by Equals. An operation produced by the condition
@@ -942,7 +943,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                     {
                         (instance as CBFileKindCondition).ConditionString = AbstractApplication.Language.GetTranslation("pccleaner.DocumentTypes.Document");
                         (instance as CBFileKindCondition).SelectedIndex =0;
-                        (instance as CBFileKindCondition).Initialize(addToRule:true, adjustCheckbox:true);
+                        (instance as CBFileKindCondition).Initialize(Free: true, enabledExtensions: true);
                     }
                 }
                 // The panel closes only on the Type path. Adding a ready instance leaves the popup
@@ -1164,7 +1165,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         /// example, "New" becomes "New (2)", and if that is taken too, "New (3)". A null
         /// existingRules means no name exists, so the name comes back unchanged.
         /// </summary>
-        private string CopiedName(string name, Helper.Collections.ConcurrentObservableList<RuleViewModel> existingRules)
+        private string CopiedName(string name, pccleaner.Helper.Collections.ConcurrentObservableList<RuleViewModel> existingRules)
         {
             try
             {
@@ -1216,7 +1217,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         /// The comparison is ordinal and case-sensitive, so "New" and "new" count as different
         /// names.
         /// </summary>
-        private bool NameExists(string name, Helper.Collections.ConcurrentObservableList<RuleViewModel> existingRules)
+        private bool NameExists(string name, pccleaner.Helper.Collections.ConcurrentObservableList<RuleViewModel> existingRules)
         {
             if (existingRules != null)
             {

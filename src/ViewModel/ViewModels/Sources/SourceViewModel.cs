@@ -73,7 +73,7 @@ namespace pccleaner.ViewModel.ViewModels.Sources
             set { SetProperty(ref _default, value); }
         }
 
-        public bool IsCoBi => VMContainer.Get<MainWindowViewModel>().IsCoBi;
+        public bool IsCoBi => VMContainer.Get<MainWindowViewModel>().IsLanveNex;
 
         public SourceViewModel() { }
 

@@ -98,7 +98,7 @@ namespace pccleaner.ViewModel.ViewModels.Sources
                 InvokePropertyChanged("CleanButtonLabel");
                 InvokePropertyChanged("IsCopyLabel");
                 // Registers this source under its volume label before the state is saved.
-                vm.KnownDrives.Add(DriveName, this);
+                vm.KnownDrives[DriveName] = this;
                 vm.SaveState(null);
             }
         }

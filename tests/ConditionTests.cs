@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using AbDefault;
+using pccleaner.ViewModel.ViewModels.Rules.Conditions;
+using Xunit;
+
+namespace pccleaner.Tests
+{
+    public class ConditionTests : TempFolder
+    {
+        private FileSizeCondition SizeCondition(int sizeIndex, int comparisonIndex)
+        {
+            var condition = new FileSizeCondition();
+            SetWithoutMainWindow(() => condition.SelectedIndex = sizeIndex);
+            SetWithoutMainWindow(() => condition.SelectedIndexGLE = comparisonIndex);
+            return condition;
+        }
+
+        [Fact]
+        public void FileSizeCondition_ComparesAtTheThreshold()
+        {
+            string atThreshold = NewFile("half.bin", new string('x', 524288));
+            string below = NewFile("less.bin", new string('x', 524287));
+
+            Assert.True(SizeCondition(1, 2).Matches(atThreshold));
+            Assert.False(SizeCondition(1, 0).Matches(atThreshold));
+            Assert.False(SizeCondition(1, 1).Matches(atThreshold));
+            Assert.True(SizeCondition(1, 1).Matches(below));
+        }
+
+        [Fact]
+        public void FileSizeCondition_GreaterThanZeroSkipsEmptyFiles()
+        {
+            Assert.False(SizeCondition(0, 0).Matches(NewFile("empty.txt", "")));
+            Assert.True(SizeCondition(0, 0).Matches(NewFile("full.txt", "x")));
+        }
+
+        [Fact]
+        public void NameContainsCondition_LooksAtTheNameOnlyIgnoringCase()
+        {
+            var condition = new NameContainsCondition();
+            SetWithoutMainWindow(() => condition.ConditionString = "Invoice");
+
+            Assert.True(condition.Matches(Path.Combine(Folder, "2026-invoice-42.pdf")));
+            Assert.False(condition.Matches(Path.Combine(Folder, "invoice", "letter.pdf")));
+        }
+
+        [Fact]
+        public void FileInFolderCondition_MatchesOnlyTheFolderItself()
+        {
+            var condition = new FileInFolderCondition();
+            SetWithoutMainWindow(() => condition.ConditionString = Folder);
+
+            Assert.True(condition.Matches(NewFile("top.txt")));
+            Assert.False(condition.Matches(NewFile(Path.Combine("sub", "deep.txt"))));
+        }
+
+        [Fact]
+        public void FileInFolderCondition_WithSubdirectoriesMatchesFilesBelow()
+        {
+            var condition = new FileInFolderCondition { IncludeSubdirectories = true };
+            SetWithoutMainWindow(() => condition.ConditionString = Folder);
+
+            Assert.True(condition.Matches(NewFile(Path.Combine("sub", "deep.txt"))));
+            Assert.False(condition.Matches(Path.Combine(Path.GetTempPath(), "elsewhere.txt")));
+        }
+
+        [Fact]
+        public void ChangedMoreThanTimeAgoCondition_MatchesOnlyFilesUnchangedForTheSpan()
+        {
+            string old = NewFile("old.txt");
+            File.SetLastWriteTimeUtc(old, DateTime.UtcNow.AddDays(-3));
+            string fresh = NewFile("fresh.txt");
+            var condition = new ChangedMoreThanTimeAgoCondition();
+            SetWithoutMainWindow(() => condition.ConditionString = "1 " + AbstractApplication.Language.GetTranslation("pccleaner.Time.Day"));
+
+            Assert.True(condition.Matches(old));
+            Assert.False(condition.Matches(fresh));
+        }
+
+        [Fact]
+        public void CreatedMoreThanTimeAgoCondition_SkipsNewFilesAndUnknownSpans()
+        {
+            string fresh = NewFile("fresh.txt");
+            var condition = new CreatedMoreThanTimeAgoCondition();
+            SetWithoutMainWindow(() => condition.ConditionString = "5 " + AbstractApplication.Language.GetTranslation("pccleaner.Time.Minutes"));
+            Assert.False(condition.Matches(fresh));
+
+            SetWithoutMainWindow(() => condition.ConditionString = "forever");
+            Assert.False(condition.Matches(fresh));
+        }
+    }
+}
