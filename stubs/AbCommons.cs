@@ -62,14 +62,13 @@ namespace AbCommons.Models
     /// </summary>
     public abstract class BaseSettings
     {
-        [XmlIgnore]
-        public string FilePath { get; set; }
+        private string _filePath;
 
         protected BaseSettings() { }
 
         protected BaseSettings(string path)
         {
-            FilePath = path;
+            _filePath = path;
         }
 
         /// <summary>
@@ -85,14 +84,14 @@ namespace AbCommons.Models
                     settings = (T)new XmlSerializer(typeof(T)).Deserialize(stream);
                 }
             }
-            settings.FilePath = filePath;
+            settings._filePath = filePath;
             return settings;
         }
 
         public void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            using (var stream = File.Create(FilePath))
+            Directory.CreateDirectory(Path.GetDirectoryName(_filePath));
+            using (var stream = File.Create(_filePath))
             {
                 new XmlSerializer(GetType()).Serialize(stream, this);
             }

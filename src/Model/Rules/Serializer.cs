@@ -1,3 +1,4 @@
+using pccleaner.Helper.Collections;
 using pccleaner.ViewModel.ViewModels;
 using pccleaner.ViewModel.ViewModels.Rules;
 using System;
@@ -63,8 +64,8 @@ namespace pccleaner.Model.Rules
         }
 
         /// <summary>
-        /// Puts the saved state into the live view model, replacing its rules and log, and saves it
-        /// as the state from now on.
+        /// Puts the saved state into the live view model, with new lists of rules and log entries,
+        /// and saves it as the state from now on.
         /// </summary>
         public static void Load(MainWindowViewModel vm, string path)
         {
@@ -77,16 +78,19 @@ namespace pccleaner.Model.Rules
             {
                 field.SetValue(vm, state[field.Name]);
             }
-            vm.Logs.Clear();
+            // New lists, so a caller that holds the old log keeps it as it was.
+            var logs = new ConcurrentObservableList<FileOperationViewModel>();
             foreach (var log in (List<FileOperationViewModel>)state[LogsField])
             {
-                vm.Logs.Add(log);
+                logs.Add(log);
             }
-            vm.Rules.Clear();
+            vm.Logs = logs;
+            var rules = new ConcurrentObservableList<RuleViewModel>();
             foreach (var model in (List<RuleModel>)state[RulesField])
             {
-                vm.Rules.Add(new RuleViewModel(model));
+                rules.Add(new RuleViewModel(model));
             }
+            vm.Rules = rules;
             Save(vm);
         }
 
