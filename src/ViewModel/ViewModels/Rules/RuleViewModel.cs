@@ -436,7 +436,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
                     // The blacklist is applied before the merge, so a blacklisted file from a
                     // condition never reaches additionalOperations through this path.
-                    var allowedFiles = FileHelper.FilterBlacklist(additionalFilesByConditions, false);
+                    var allowedFiles = new HashSet<string>(FileHelper.FilterBlacklist(additionalFilesByConditions, false));
                     additionalFilesByConditions.RemoveAll(op => !allowedFiles.Contains(op.StartingPath));
 
 
