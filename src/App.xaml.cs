@@ -9,6 +9,7 @@ using pccleaner.View.Windows;
 using pccleaner.ViewModel.ViewModels;
 using pccleaner.ViewModel.ViewModels.Sources;
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -35,6 +36,10 @@ namespace pccleaner
             base.OnStartup(e);
             var properties = pccleaner.Properties.Settings.Default;
             AbstractApplication.AppInformation = new AppInformation { Title = properties.Title, CompanyName = properties.CompanyName, Price = properties.Price, SetupAppId = properties.SetupAppId };
+            // The log goes to a file beside the settings.
+            Directory.CreateDirectory(DataFolder);
+            Trace.Listeners.Add(new TextWriterTraceListener(Path.Combine(DataFolder, "pccleaner.log")));
+            Trace.AutoFlush = true;
             AbstractApplication.Log = new TraceLog();
             AbstractApplication.Language = new Language(Resources);
             Properties["Title"] = properties.Title;
