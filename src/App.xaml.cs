@@ -1,7 +1,9 @@
+using AbApi.Models;
 using AbCommons.Models;
 using AbDefault;
 using AbLanguage;
 using AbLog.Commons;
+using pccleaner.Helper;
 using pccleaner.Model;
 using pccleaner.Model.Rules;
 using pccleaner.View.Controls;
@@ -13,8 +15,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 namespace pccleaner
 {
@@ -44,6 +44,8 @@ namespace pccleaner
             AbstractApplication.Language = new Language(Resources);
             Properties["Title"] = properties.Title;
             Settings = AppSettings.Load(Path.Combine(DataFolder, "settings.xml"));
+            // The update service hands its update events to this handler.
+            AbApiService.Register(new DownloadUpdateHandler());
 
             var main = new MainWindowViewModel(AbstractApplication.AppInformation, AbstractApplication.Log);
             VMContainer.Add(main);
@@ -80,8 +82,8 @@ namespace pccleaner
 
             var tray = NotificationScheduler.Instance;
             tray.ToolTipText = properties.Title;
-            // A blank placeholder icon.
-            tray.IconSource = BitmapSource.Create(16, 16, 96, 96, PixelFormats.Bgra32, null, new byte[16 * 16 * 4], 16 * 4);
+            // The system's application icon stands in for the missing tray art.
+            tray.Icon = System.Drawing.SystemIcons.Application;
             tray.TrayPopup = new NotifyIconPopup { DataContext = main };
             tray.ForceCreate(false);
         }

@@ -1,5 +1,8 @@
-// Plain stand-in for the maker's update service (AbApi), a server that can't be had: it would hand
-// events to AbApiEventHandler subclasses. The base class runs them; nothing here sends any event.
+// Plain stand-in for the maker's update service (AbApi), a server that can't be had: the start
+// registers its AbApiEventHandler subclasses here, and Deliver hands an event to them as the server
+// would. Nothing in the program sends any event.
+using System.Collections.Generic;
+using AbDefault;
 using AbLog.Commons.Interfaces;
 using Newtonsoft.Json.Linq;
 
@@ -29,6 +32,29 @@ namespace AbApi.Models
             if (Validate())
             {
                 ExecuteInternal();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The handlers that the service's events go to.
+    /// </summary>
+    public static class AbApiService
+    {
+        private static readonly List<AbApiEventHandler> Handlers = new List<AbApiEventHandler>();
+
+        public static void Register(AbApiEventHandler handler)
+        {
+            Handlers.Add(handler);
+        }
+
+        public static void Deliver(AbApiEventData data)
+        {
+            foreach (var handler in Handlers)
+            {
+                handler.Data = data;
+                handler.Logger = AbstractApplication.Log;
+                handler.Execute();
             }
         }
     }

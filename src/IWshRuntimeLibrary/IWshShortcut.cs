@@ -6,11 +6,12 @@ using System.Reflection;
 namespace IWshRuntimeLibrary
 {
     /// <summary>
-    /// COM interface for the Windows Script Host shortcut object. The Guid and DispIds must match
-    /// that COM type, or calls bind to the wrong members. TypeIdentifier allows type equivalence
-    /// with an embedded interop type.
+    /// COM interface for the Windows Script Host shortcut object, called through IDispatch, so each
+    /// call goes by its DispId. The Guid and DispIds must match that COM type, or calls bind to the
+    /// wrong members. TypeIdentifier allows type equivalence with an embedded interop type.
     /// </summary>
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("FullName")]
     [Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B"), TypeIdentifierAttribute()]
     public interface IWshShortcut
