@@ -72,6 +72,11 @@ namespace AbCommons.Models
         }
 
         /// <summary>
+        /// The file these settings are kept in; null until they are loaded from a path.
+        /// </summary>
+        internal string FilePath => _filePath;
+
+        /// <summary>
         /// Reads the file when it exists; otherwise returns new settings that will be written there.
         /// </summary>
         public static T Load<T>(string filePath) where T : BaseSettings, new()

@@ -2,9 +2,15 @@
 // program calls, written from its callers. The buy/trial screen is a plain stand-in: it tells that
 // the program is not purchased and unlocks nothing.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Xml.Linq;
 using AbCommons.Models;
 using AbLanguage;
 using AbLog.Commons.Interfaces;
@@ -49,7 +55,9 @@ namespace AbDefault.ViewModel.ViewModels.Settings
     using AbCommons.Models;
 
     /// <summary>
-    /// Base of the settings view model: holds the settings object and writes it on SaveSettings.
+    /// Base of the settings view model: holds the settings object and writes it on SaveSettings,
+    /// together with the derived view model's own settings (its serializable fields of plain
+    /// values) in a file beside it, which the constructor reads back.
     /// </summary>
     [Serializable]
     public abstract class SerializableSettingsViewModelBase : SerializableBaseViewModel
@@ -62,11 +70,36 @@ namespace AbDefault.ViewModel.ViewModels.Settings
         {
             AppInformation = appInformation;
             au = settings;
+            if (ValuesPath != null && File.Exists(ValuesPath))
+            {
+                var values = XElement.Load(ValuesPath);
+                foreach (var field in OwnFields())
+                {
+                    var value = values.Element(field.Name);
+                    if (value != null)
+                    {
+                        field.SetValue(this, Convert.ChangeType(value.Value, field.FieldType, CultureInfo.InvariantCulture));
+                    }
+                }
+            }
+        }
+
+        private string ValuesPath => au?.FilePath == null ? null : Path.ChangeExtension(au.FilePath, ".values.xml");
+
+        private IEnumerable<FieldInfo> OwnFields()
+        {
+            return GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .Where(field => !field.IsNotSerialized && (field.FieldType.IsPrimitive || field.FieldType == typeof(string)));
         }
 
         public void SaveSettings()
         {
             au.Save();
+            if (ValuesPath != null)
+            {
+                new XElement("values", OwnFields().Where(field => field.GetValue(this) != null)
+                    .Select(field => new XElement(field.Name, Convert.ToString(field.GetValue(this), CultureInfo.InvariantCulture)))).Save(ValuesPath);
+            }
         }
     }
 }

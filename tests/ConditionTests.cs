@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AbDefault;
+using pccleaner.ViewModel.ViewModels.Rules;
 using pccleaner.ViewModel.ViewModels.Rules.Conditions;
 using Xunit;
 
@@ -88,6 +89,29 @@ namespace pccleaner.Tests
 
             SetWithoutMainWindow(() => condition.ConditionString = "forever");
             Assert.False(condition.Matches(fresh));
+        }
+
+        [Fact]
+        public void CBFileKindCondition_DuplicateKeepsTheTicksInItsOwnList()
+        {
+            var original = new CBFileKindCondition();
+            SetWithoutMainWindow(() => original.SelectedFileExtensions[0].IsSelected = false);
+
+            var copy = (CBFileKindCondition)original.Clone();
+            SetWithoutMainWindow(() => copy.SelectedFileExtensions[1].IsSelected = false);
+
+            Assert.False(copy.SelectedFileExtensions[0].IsSelected);
+            Assert.True(original.SelectedFileExtensions[1].IsSelected);
+            Assert.True(original.Matches(NewFile("b." + original.SelectedFileExtensions[1].ExtensionName)));
+        }
+
+        [Fact]
+        public void RuleModel_KeepsUseOnDefaultFolders()
+        {
+            var rule = new RuleViewModel();
+            SetWithoutMainWindow(() => rule.UseOnDefaultFolders = false);
+
+            Assert.False(rule.CreateModel()._useOnDefaultFolders);
         }
     }
 }

@@ -7,7 +7,7 @@ using pccleaner.ViewModel.ViewModels.Rules;
 namespace pccleaner.Model.Rules
 {
     /// <summary>
-    /// Serializable holder for a rule; a new instance starts active and used on the desktop icon.
+    /// Serializable holder for a rule; a new instance starts active and used on the desktop icon and the watched folders.
     /// </summary>
     [Serializable]
     public class RuleModel
@@ -16,6 +16,7 @@ namespace pccleaner.Model.Rules
         public IconType _icon;
         public Boolean _active = true;
         public Boolean _useOnDesktopIcon = true;
+        public Boolean _useOnDefaultFolders = true;
         /// <summary>
         /// Both lists start empty rather than null.
         /// </summary>

@@ -174,7 +174,6 @@ namespace pccleaner.ViewModel.ViewModels
 
         /// <summary>
         /// The getter reports whether the scheduler entry is actually enabled, not the stored flag.
-        /// The setter does not call SaveSettings.
         /// </summary>
         public bool StartWithWindows
         {
@@ -188,6 +187,7 @@ namespace pccleaner.ViewModel.ViewModels
                 Settings.StartWithWindows = value;
                 SwitchTaskScheduler(value);
                 InvokePropertyChanged("StartWithWindows");
+                SaveSettings();
             }
         }
 

@@ -36,13 +36,15 @@ namespace pccleaner.ViewModel.ViewModels
         private bool disposedValue;
 
         /// <summary>
-        /// OK reaches subscribers before the main window closes the popup.
+        /// OK reaches subscribers before the main window closes the popup and returns to the overview.
         /// </summary>
         private void Close(Object obj)
         {
             Console.WriteLine("Close");
             ButtonClicked?.Invoke(MessageBoxResult.OK, new MessageBoxResultArgs(MessageBoxResult.OK));
-            VMContainer.Get<MainWindowViewModel>().ClosePopup();
+            var main = VMContainer.Get<MainWindowViewModel>();
+            main.ClosePopup();
+            main.NavigateCommand.Execute(null);
         }
 
         /// <summary>

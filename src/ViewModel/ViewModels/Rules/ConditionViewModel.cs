@@ -80,9 +80,9 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         }
 
         /// <summary>
-        /// Shallow copy sharing reference-type fields with the source.
+        /// Shallow copy sharing reference-type fields with the source, unless a condition copies its own.
         /// </summary>
-        public ConditionViewModel Clone()
+        public virtual ConditionViewModel Clone()
         {
             return (ConditionViewModel)MemberwiseClone();
         }

@@ -549,8 +549,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         /// <summary>
         /// The conditions and actions are the model's own instances, not copies. Every setter used
         /// here calls SaveState, so a MainWindowViewModel must already be registered in
-        /// VMContainer. UseOnDefaultFolders is not read from the model and keeps its field default
-        /// of true.
+        /// VMContainer.
         /// </summary>
         public RuleViewModel(Model.Rules.RuleModel vm)
         {
@@ -558,6 +557,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
             Icon = vm._icon;
             Active = vm._active;
             UseOnDesktopIcon = vm._useOnDesktopIcon;
+            UseOnDefaultFolders = vm._useOnDefaultFolders;
 
             foreach (var item in vm._conditions)
             {
@@ -1235,7 +1235,6 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
         /// <summary>
         /// The model's lists get the same condition and action instances this rule holds.
-        /// UseOnDefaultFolders is not written.
         /// </summary>
         public Model.Rules.RuleModel CreateModel()
         {
@@ -1244,7 +1243,8 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                 _name = Name,
                 _icon = Icon,
                 _active = Active,
-                _useOnDesktopIcon = UseOnDesktopIcon
+                _useOnDesktopIcon = UseOnDesktopIcon,
+                _useOnDefaultFolders = UseOnDefaultFolders
             };
 
             model._conditions.AddRange(Conditions);

@@ -310,6 +310,20 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 			return false;
 		}
 
+		/// <summary>
+		/// The copy gets its own extension list with the same ticks.
+		/// </summary>
+		public override ConditionViewModel Clone()
+		{
+			var copy = (CBFileKindCondition)base.Clone();
+			copy._selectedFileExtensions = new SerializableThreadSafeObservableCollection<SelectedFileExtension>();
+			foreach (SelectedFileExtension extension in SelectedFileExtensions)
+			{
+				copy._selectedFileExtensions.Add(new SelectedFileExtension(extension.ExtensionName, extension.IsSelected));
+			}
+			return copy;
+		}
+
 		public string ValidationIssuesText
 		{
 			get
