@@ -1,6 +1,7 @@
 using System.IO;
 using pccleaner.Helper;
 using pccleaner.Model;
+using pccleaner.ViewModel.ViewModels;
 using Xunit;
 
 namespace pccleaner.Tests
@@ -55,6 +56,22 @@ namespace pccleaner.Tests
             undo.Execute();
 
             Assert.True(undo.Undone);
+        }
+
+        [Fact]
+        public void Undo_StopsWhenTheBackupCanNotBePutBack()
+        {
+            string moved = NewFile(Path.Combine("target", "photo.jpg"), "picture");
+            var operation = new FileOperationViewModel(Path.Combine(Folder, "gone", "photo.jpg"), true);
+            operation.UndoSteps.Add(new UndoRestoreBackup(new FileInfo(moved), operation.StartingPath));
+            operation.UndoSteps.Add(new UndoDeleteTarget(new FileInfo(moved)));
+
+            operation.UndoCommand.Execute(null);
+
+            Assert.True(File.Exists(moved));
+            Assert.True(operation.HasErrors);
+            Assert.True(operation.CanUndo);
+            File.Delete(operation.UndoBackup.TempBackupPath);
         }
     }
 }

@@ -70,7 +70,8 @@ namespace pccleaner.ViewModel.ViewModels
 
         /// <summary>
         /// Runs the steps not yet undone, highest Priority first: the backup comes back before the
-        /// copy at the target is removed.
+        /// copy at the target is removed. Stops at the first step that fails, leaving the rest for
+        /// a later try.
         /// </summary>
         private void Undo(object obj)
         {
@@ -84,6 +85,7 @@ namespace pccleaner.ViewModel.ViewModels
                 {
                     LogHelper.LogError(e);
                     Exceptions.Add(e);
+                    break;
                 }
             }
             InvokePropertyChanged(nameof(CanUndo));

@@ -436,7 +436,10 @@ namespace pccleaner.ViewModel.ViewModels
 
         private void DeleteSource(object obj)
         {
-            Sources.Remove(obj as FolderViewModel);
+            var source = obj as FolderViewModel;
+            // Turning its automation off stops the source's watcher first.
+            source.DesiredAutomationOn = false;
+            Sources.Remove(source);
 
             InvokePropertyChanged("Sources");
             SaveState(null);
@@ -1130,8 +1133,8 @@ namespace pccleaner.ViewModel.ViewModels
         #endregion //END private members
 
         /// <summary>
-        /// The recycle bin marker is always allowed. Otherwise the folder holding the path must
-        /// exist, so a file path is accepted when its folder still exists.
+        /// The recycle bin marker is always allowed. Otherwise an existing folder is accepted, and
+        /// a file path is accepted when its folder still exists.
         /// </summary>
         private bool CanOpenInExplorer(object obj)
         {
@@ -1139,6 +1142,7 @@ namespace pccleaner.ViewModel.ViewModels
             string path = (obj as String);
             if (path == Constants.RecycleBinFolder) { return true; }
             else if (String.IsNullOrWhiteSpace(path)) { return false; }
+            if (Directory.Exists(path)) { return true; }
             if (Directory.Exists(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)))) { return true; } else { return false; }
 
         }
@@ -1224,7 +1228,8 @@ namespace pccleaner.ViewModel.ViewModels
 
         /// <summary>
         /// WMI raises this on a worker thread, so the Sources change is done through the
-        /// Dispatcher. Any USB source whose letter contains the removed drive name loses its Drive.
+        /// Dispatcher. Any USB source whose letter contains the removed drive name loses its Drive;
+        /// a source without a letter is skipped.
         /// </summary>
         void watcher_EventRemovedArrived(object sender, EventArrivedEventArgs e)
         {
@@ -1240,7 +1245,7 @@ namespace pccleaner.ViewModel.ViewModels
                     if (tmp is UsbFolderViewModel)
                     {
                         UsbFolderViewModel m = (tmp as UsbFolderViewModel);
-                        if (m.CurrentDriveLetter.Contains(drive))
+                        if (m.CurrentDriveLetter != null && m.CurrentDriveLetter.Contains(drive))
                         {
                             m.Drive = null;
                         }
@@ -1424,7 +1429,8 @@ namespace pccleaner.ViewModel.ViewModels
             }
             foreach (FileOperationViewModel ovm in linq)
             {
-                Logs.Remove(ovm);
+                // This very entry: Equals compares StartingPath, which a newer entry can share.
+                Logs.RemoveAt(Logs.ToList().FindIndex(log => ReferenceEquals(log, ovm)));
                 if (ProtectedFromAutomaticRulesOnce.Contains(ovm.Path)) { ProtectedFromAutomaticRulesOnce.Remove(ovm.Path); }
                 if (ovm.UndoBackup != null && !String.IsNullOrWhiteSpace(ovm.UndoBackup.TempBackupPath) && System.IO.File.Exists(ovm.UndoBackup.TempBackupPath))
                 {

@@ -481,6 +481,11 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 var mainVm = VMContainer.Get<MainWindowViewModel>();
                 mainVm.Rules.Clear();
+                // Turning their automation off stops the cleared sources' watchers.
+                foreach (var source in mainVm.Sources)
+                {
+                    source.DesiredAutomationOn = false;
+                }
                 mainVm.Sources.Clear();
                 mainVm.Extensions = new NewExtensionsViewModel();
                 DefaultRules.CreateDefaultLanvenexRules(mainVm);
