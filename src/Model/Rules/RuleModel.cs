@@ -7,7 +7,8 @@ using pccleaner.ViewModel.ViewModels.Rules;
 namespace pccleaner.Model.Rules
 {
     /// <summary>
-    /// Serializable holder for a rule; a new instance starts active and used on the desktop icon and the watched folders.
+    /// Serializable holder for a rule; a new instance starts active and used on the desktop icon
+    /// and the watched folders.
     /// </summary>
     [Serializable]
     public class RuleModel

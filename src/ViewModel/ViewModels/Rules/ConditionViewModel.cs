@@ -80,7 +80,8 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         }
 
         /// <summary>
-        /// Shallow copy sharing reference-type fields with the source, unless a condition copies its own.
+        /// Shallow copy sharing reference-type fields with the source, unless a condition copies
+        /// its own.
         /// </summary>
         public virtual ConditionViewModel Clone()
         {
