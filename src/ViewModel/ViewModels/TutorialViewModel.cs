@@ -36,7 +36,8 @@ namespace pccleaner.ViewModel.ViewModels
         private bool disposedValue;
 
         /// <summary>
-        /// OK reaches subscribers before the main window closes the popup and returns to the overview.
+        /// OK reaches subscribers before the main window closes the popup and returns to the
+        /// overview.
         /// </summary>
         private void Close(Object obj)
         {
