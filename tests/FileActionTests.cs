@@ -54,6 +54,18 @@ namespace pccleaner.Tests
         }
 
         [Fact]
+        public void FileMoveAction_KeepsAFileAlreadyInTheTargetFolder()
+        {
+            string file = NewFile(Path.Combine("target", "invoice.pdf"), "kept");
+            var operation = new FileOperationViewModel(file, true);
+
+            new FileMoveAction { ActionString = Target }.Execute(operation);
+
+            Assert.Equal("kept", File.ReadAllText(file));
+            Assert.Empty(operation.Exceptions);
+        }
+
+        [Fact]
         public void FileCopyAction_CopiesAndCountsTheSpaceTaken()
         {
             string file = NewFile("notes.txt", "12345");

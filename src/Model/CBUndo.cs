@@ -90,7 +90,7 @@ namespace pccleaner.Model
                 var fileName = Path.GetFileName(OriginalPath);
                 var dirOfFile = OriginalPath.Replace(fileName, string.Empty);
                 var targetName = FileHelper.FileCopiedFileName(fileName, new List<string>() { fileName });
-                vm.ProtectedFromAutomaticRulesOnce.Add(targetName);
+                vm.ProtectedFromAutomaticRulesOnce.Add(Path.Combine(dirOfFile, targetName));
                 File.Move(TempBackupPath, Path.Combine(dirOfFile, targetName));
             }
 

@@ -584,6 +584,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                 Icon = tempvm.Icon;
                 Active = tempvm.Active;
                 UseOnDesktopIcon=tempvm.UseOnDesktopIcon;
+                UseOnDefaultFolders = tempvm.UseOnDefaultFolders;
 
                 foreach (var item in tempvm.Conditions)
                 {

@@ -27,7 +27,8 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Actions
                 {
                     Directory.CreateDirectory(ActionString);
                 }
-                if (File.Exists(operation.Path))
+                // A file that is already in the target folder stays as it is.
+                if (File.Exists(operation.Path) && !string.Equals(Path.GetFullPath(operation.Path), Path.GetFullPath(newpath), StringComparison.OrdinalIgnoreCase))
                 {
                     if (File.Exists(newpath))
                     {
