@@ -25,6 +25,10 @@ namespace pccleaner.Tests
             Assert.Equal(NotifyCollectionChangedAction.Remove, last.Action);
             Assert.Equal(0, last.OldStartingIndex);
             Assert.Equal(new[] { second }, list);
+
+            last = null;
+            Assert.False(list.Remove(first));
+            Assert.Null(last);
         }
 
         [Fact]

@@ -13,9 +13,10 @@ namespace pccleaner.Tests
         }
 
         [Fact]
-        public void IsValidPath_RefusesARelativePath()
+        public void IsValidPath_TakesARelativePathOnlyWhenAllowed()
         {
-            Assert.False(ShortPath.IsValidPath("documents/report.txt", allowRelativePaths: true));
+            Assert.True(ShortPath.IsValidPath("documents/report.txt", allowRelativePaths: true));
+            Assert.False(ShortPath.IsValidPath("documents/report.txt"));
         }
 
         [Fact]
@@ -34,6 +35,9 @@ namespace pccleaner.Tests
 
             Assert.Equal(@"C:\Users\...orts\annual-report.docx", shortened);
             Assert.Equal(35, shortened.Length);
+
+            string longFirstFolder = @"C:\Documents of the whole family and friends\report.docx";
+            Assert.Equal("..." + longFirstFolder.Substring(longFirstFolder.Length - 32), ShortPath.Shorten(longFirstFolder, 35));
         }
     }
 }

@@ -31,7 +31,7 @@ namespace pccleaner.Helper
             var version = (string) json["version"];
             _version = version;
             _appName = Data.AppName;
-            _downloadDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obrotia", _appName, "Download");
+            _downloadDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Obrotia", _appName ?? string.Empty, "Download");
             if (Uri.TryCreate(url, UriKind.Absolute, out _uri) && (_uri.Scheme == Uri.UriSchemeHttp || _uri.Scheme == Uri.UriSchemeHttps))
             {
                 try
@@ -39,7 +39,7 @@ namespace pccleaner.Helper
                     _stateFileName = Path.GetFileName(_uri.LocalPath);
                     if (!string.IsNullOrWhiteSpace(_stateFileName))
                     {
-                        var toBeDownloadedFile = Path.Combine(_downloadDirectory, _stateFileName);
+                        var toBeDownloadedFile = Path.Combine(_downloadDirectory, "setup" + Path.GetExtension(_stateFileName));
 
                         if (File.Exists(toBeDownloadedFile))
                         {
@@ -178,6 +178,8 @@ namespace pccleaner.Helper
                                 continue;
                             }
 
+                            // A zip need not list the folders of its files as entries of their own.
+                            Directory.CreateDirectory(Path.GetDirectoryName(targetPath));
                             entry.ExtractToFile(targetPath);
                         }
                     }

@@ -236,9 +236,9 @@ namespace pccleaner.Helper
                 var programfiles = ProgramFiles();
                 var pfx86 = ProgramFilesx86();
                 var windows = Path.GetPathRoot(Environment.SystemDirectory) + "\\Windows";
-                // This is a plain case-sensitive substring test, so a protected folder anywhere in
-                // the path excludes it, but only in the same letter case.
-                if (file.Contains(programfiles) || file.Contains(pfx86) || file.Contains(windows))
+                // This is a substring test that ignores letter case, as Windows paths do, so a
+                // protected folder anywhere in the path excludes it.
+                if (file.IndexOf(programfiles, StringComparison.OrdinalIgnoreCase) >= 0 || file.IndexOf(pfx86, StringComparison.OrdinalIgnoreCase) >= 0 || file.IndexOf(windows, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     removeThis.Add(file);
                 }
@@ -273,9 +273,9 @@ namespace pccleaner.Helper
         /// </summary>
         public static string ProgramFiles()
         {
-            // On 32-bit Windows %ProgramW6432% is unset, so the text stays unexpanded and matches
-            // no real path.
-            return Environment.ExpandEnvironmentVariables("%ProgramW6432%");
+            // On 32-bit Windows %ProgramW6432% is unset, and %ProgramFiles% is the only Program
+            // Files folder.
+            return Environment.GetEnvironmentVariable("ProgramW6432") ?? Environment.ExpandEnvironmentVariables("%ProgramFiles%");
         }
 
         /// <summary>

@@ -18,7 +18,8 @@ namespace pccleaner.Helper
 
                 if (allowRelativePaths)
                 {
-                    isValid = System.IO.Path.IsPathRooted(path);
+                    // GetFullPath took it, rooted or relative.
+                    isValid = true;
                 }
                 else
                 {
@@ -71,9 +72,14 @@ namespace pccleaner.Helper
             if (path.Length > maxLength)
             {
                 // Keeps everything up to the second backslash. With fewer than two backslashes,
-                // secondSeparator is -1 and first is only the ellipsis.
+                // secondSeparator is -1 and first is only the ellipsis, as it is when the start
+                // alone would not fit.
                 int secondSeparator = path.IndexOf('\\', path.IndexOf('\\') + 1);
                 string first = path.Substring(0, secondSeparator + 1) + "...";
+                if (first.Length > maxLength)
+                {
+                    first = "...";
+                }
                 int remaining = maxLength - first.Length;
                 string last = path.Substring(path.Length - remaining, remaining);
                 return first + last;

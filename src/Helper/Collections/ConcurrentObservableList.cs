@@ -204,11 +204,14 @@ namespace pccleaner.Helper.Collections
                 lock (this.sync)
                 {
                     // The index is read before removal so the notification can report where the
-                    // item was.
+                    // item was. An item that is not in the list raises no notification.
                     var index = this.list.IndexOf(item);
                     var result = this.list.Remove(item);
-                    this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove,
-                        item, index));
+                    if (result)
+                    {
+                        this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove,
+                            item, index));
+                    }
                     return result;
                 }
             }
