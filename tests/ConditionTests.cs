@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AbDefault;
+using pccleaner.Model.Enums;
 using pccleaner.ViewModel.ViewModels.Rules;
 using pccleaner.ViewModel.ViewModels.Rules.Conditions;
 using Xunit;
@@ -64,6 +65,7 @@ namespace pccleaner.Tests
 
             Assert.True(condition.Matches(NewFile(Path.Combine("sub", "deep.txt"))));
             Assert.False(condition.Matches(Path.Combine(Path.GetTempPath(), "elsewhere.txt")));
+            Assert.False(condition.Matches(Folder + "2" + Path.DirectorySeparatorChar + "sibling.txt"));
         }
 
         [Fact]
@@ -103,6 +105,15 @@ namespace pccleaner.Tests
             Assert.False(copy.SelectedFileExtensions[0].IsSelected);
             Assert.True(original.SelectedFileExtensions[1].IsSelected);
             Assert.True(original.Matches(NewFile("b." + original.SelectedFileExtensions[1].ExtensionName)));
+        }
+
+        [Fact]
+        public void CBFileKindCondition_TakesItsKindWithoutAMainWindow()
+        {
+            var condition = new CBFileKindCondition(FileKind.Audio, false, true);
+
+            Assert.True(condition.Matches(NewFile("song.mp3")));
+            Assert.False(condition.Matches(NewFile("photo.jpg")));
         }
 
         [Fact]

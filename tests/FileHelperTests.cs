@@ -39,13 +39,13 @@ namespace pccleaner.Tests
         }
 
         [Fact]
-        public void FoldersToFiles_ReplacesAFolderWithEveryFileBelowIt()
+        public void FoldersToFiles_ReplacesAFolderWithEveryFileBelowItAndLeavesOutAPathThatIsGone()
         {
             string single = NewFile("single.txt");
             string top = NewFile(Path.Combine("dropped", "top.txt"));
             string deep = NewFile(Path.Combine("dropped", "sub", "deep.txt"));
 
-            var files = FileHelper.FoldersToFiles(new List<string> { single, Path.Combine(Folder, "dropped") });
+            var files = FileHelper.FoldersToFiles(new List<string> { single, Path.Combine(Folder, "gone.txt"), Path.Combine(Folder, "dropped") });
 
             Assert.Equal(new[] { deep, single, top }.OrderBy(p => p), files.OrderBy(p => p));
         }

@@ -55,12 +55,21 @@ namespace pccleaner.Helper
             List<string> toRemove = new List<string>();
             foreach (string path in list)
             {
-                // GetAttributes throws for a path that does not exist.
-                if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
+                try
                 {
-                    // Takes every file below the folder at any depth. An empty folder adds nothing
-                    // and simply disappears from the list.
-                    fillThis.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
+                    if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
+                    {
+                        // Takes every file below the folder at any depth. An empty folder adds
+                        // nothing and simply disappears from the list.
+                        fillThis.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
+                        toRemove.Add(path);
+                    }
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    // A path that does not exist, or a folder with a part the user may not read,
+                    // is left out and logged, so the rest of the list is still handled.
+                    LogHelper.LogError(ex);
                     toRemove.Add(path);
                 }
             }

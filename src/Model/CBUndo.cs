@@ -88,7 +88,7 @@ namespace pccleaner.Model
                 // Different content holds the path, so the backup is restored beside it under a
                 // copy name.
                 var fileName = Path.GetFileName(OriginalPath);
-                var dirOfFile = OriginalPath.Replace(fileName, string.Empty);
+                var dirOfFile = Path.GetDirectoryName(OriginalPath);
                 var targetName = FileHelper.FileCopiedFileName(fileName, new List<string>() { fileName });
                 vm.ProtectedFromAutomaticRulesOnce.Add(Path.Combine(dirOfFile, targetName));
                 File.Move(TempBackupPath, Path.Combine(dirOfFile, targetName));

@@ -104,7 +104,6 @@ namespace pccleaner.View.Windows
         /// <summary>
         /// Replaces each directory in the given list with every file beneath it, recursively, and
         /// returns that same list. Dropped files keep their order, and expanded files follow them.
-        /// A dropped path that no longer exists makes File.GetAttributes throw.
         /// </summary>
         private List<string> GetFilesFromDirectories(List<string> list)
         {
@@ -112,9 +111,19 @@ namespace pccleaner.View.Windows
             List<string> to_remove = new List<string>();
             foreach (var path in list)
             {
-                if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
+                try
                 {
-                    new_files.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
+                    if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
+                    {
+                        new_files.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
+                        to_remove.Add(path);
+                    }
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    // A path that is gone, or a folder with a part the user may not read, is
+                    // left out and logged, so the rest of the drop is still handled.
+                    Helper.LogHelper.LogError(ex);
                     to_remove.Add(path);
                 }
             }

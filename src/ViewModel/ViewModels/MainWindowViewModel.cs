@@ -57,6 +57,9 @@ namespace pccleaner.ViewModel.ViewModels
         [NonSerialized]
         public System.Management.ManagementEventWatcher watcher;
 
+        [NonSerialized]
+        public System.Management.ManagementEventWatcher removedWatcher;
+
         ConcurrentObservableList<RuleViewModel> _rules = new ConcurrentObservableList<RuleViewModel>();
         public ConcurrentObservableList<RuleViewModel> Rules { get => _rules; set { SetProperty<ConcurrentObservableList<RuleViewModel>>(ref _rules, value, "Rules"); } }
         [field: NonSerialized]
@@ -814,6 +817,9 @@ namespace pccleaner.ViewModel.ViewModels
         private void ProgressStartWorking(int targetedSteps = 0)
         {
             Working = true;
+            // A new run counts its rules and its progress from nothing.
+            ProgressMultiplyer = 0;
+            _progressValue = 0;
             ProgressTarget = targetedSteps;
             ProgressCurrent = 0;
             RefreshDashboardView();
@@ -1191,7 +1197,7 @@ namespace pccleaner.ViewModel.ViewModels
 
         /// <summary>
         /// Two WMI watchers on pool threads: EventType 2 reports a volume arriving, EventType 3
-        /// reports one being removed. Both are kept in the same watcher field, which Dispose uses.
+        /// reports one being removed. Each is kept in its own field, which Dispose uses.
         /// </summary>
         public void StartUsbDetector()
         {
@@ -1212,12 +1218,12 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 try
                 {
-                    watcher = new ManagementEventWatcher();
+                    removedWatcher = new ManagementEventWatcher();
                     WqlEventQuery query = new WqlEventQuery("SELECT * FROM Win32_VolumeChangeEvent WHERE EventType = 3");
-                    watcher.EventArrived += new EventArrivedEventHandler(watcher_EventRemovedArrived);
-                    watcher.Query = query;
-                    watcher.Start();
-                    watcher.WaitForNextEvent();
+                    removedWatcher.EventArrived += new EventArrivedEventHandler(watcher_EventRemovedArrived);
+                    removedWatcher.Query = query;
+                    removedWatcher.Start();
+                    removedWatcher.WaitForNextEvent();
                 }
                 catch (Exception ex)
                 {
@@ -1461,8 +1467,8 @@ namespace pccleaner.ViewModel.ViewModels
         [NonSerialized]
         private bool disposedValue = false;
         /// <summary>
-        /// Runs once. The watcher may already be unset or disposed, which is why its failure is
-        /// caught here.
+        /// Runs once. The watchers may already be unset or disposed, which is why their failure
+        /// is caught here.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -1473,6 +1479,7 @@ namespace pccleaner.ViewModel.ViewModels
                     Sources.Dispose();
                     try
                     {
+                        removedWatcher?.Dispose();
                         watcher.Dispose();
                     }
                     catch(Exception ex)

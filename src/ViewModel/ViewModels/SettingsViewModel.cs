@@ -130,18 +130,22 @@ namespace pccleaner.ViewModel.ViewModels
                         path = FileHelper.ShowFilePickerDialog(FileHelper.ProgramFilesx86(), AbDefault.AbstractApplication.Language.GetTranslation("pccleaner.ChoosePath"), "AbLauncher.exe");
                     }
 
-                    // Only paths found through the setup ids or the picker are stored and saved. A
-                    // path found under Program Files is returned without being stored.
+                    // Only paths found through the setup ids or the picker are stored and saved, and
+                    // only those are returned. A path found under Program Files is returned without
+                    // being stored.
                     if (File.Exists(path) && path.EndsWith("AbLauncher.exe"))
                     {
                         _storedPath = path;
                         SaveSettings();
                     }
+                    else
+                    {
+                        path = null;
+                    }
                 }
 
 
-                // This can be null, or a path that does not exist, when the user cancels the
-                // picker.
+                // This is null when the user cancels the picker or picks another file.
                 return path;
             }
         }
@@ -192,8 +196,8 @@ namespace pccleaner.ViewModel.ViewModels
         }
 
         /// <summary>
-        /// Enabling first tries to build a missing entry. Both branches require the entry to exist
-        /// by then, which means a launcher path must have been found.
+        /// Enabling first tries to build a missing entry. Without a launcher path there is no
+        /// entry, and nothing is switched.
         /// </summary>
         public void SwitchTaskScheduler(bool value)
         {
@@ -203,11 +207,11 @@ namespace pccleaner.ViewModel.ViewModels
             }
             if (value)
             {
-                _autostartTaskSchedulerEntryCurrentUser.CreateEntry();
+                _autostartTaskSchedulerEntryCurrentUser?.CreateEntry();
             }
             else
             {
-                _autostartTaskSchedulerEntryCurrentUser.DeleteEntry();
+                _autostartTaskSchedulerEntryCurrentUser?.DeleteEntry();
             }
         }
 

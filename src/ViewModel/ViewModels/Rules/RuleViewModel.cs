@@ -81,7 +81,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 		{
 			get
 			{
-				return true;
+				return _freeRule;
 			}
 
 			set

@@ -106,7 +106,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 				{
 					extension.IsSelected = value;
 				}
-				VMContainer.Get<MainWindowViewModel>().SaveState();
+				VMContainer.Get<MainWindowViewModel>()?.SaveState();
 				InvokePropertyChanged("CheckAll");
 			}
 		}
@@ -137,7 +137,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 			{
 				base.SetProperty<int>(ref this._selectedIndex, value, "SelectedIndex");
 				this.ResetFileTypes();
-				VMContainer.Get<MainWindowViewModel>().SaveState();
+				VMContainer.Get<MainWindowViewModel>()?.SaveState();
 			}
 		}
 
@@ -178,11 +178,11 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 		}
 
 		/// <summary>
-		/// The parameters are ignored: Free is always reset to true.
+		/// Takes Free; enabledExtensions is not used.
 		/// </summary>
 		public void Initialize(bool Free = true, bool enabledExtensions = true)
 		{
-			_free = true;
+			_free = Free;
 			ResetFileTypes();
 		}
 

@@ -113,11 +113,11 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 			{
 				return false;
 			}
-			// With subfolders, any path containing the folder text matches, case-insensitively, so
-			// "C:\Temp" also matches files under "C:\Temp2".
+			// With subfolders, any path below the folder matches, case-insensitively; the separator
+			// after the folder keeps "C:\Temp2" out of "C:\Temp".
 			if (IncludeSubdirectories)
 			{
-				if (filepath.ToLowerInvariant().Contains(ConditionString.ToLowerInvariant()))
+				if (filepath.ToLowerInvariant().Contains(ConditionString.TrimEnd(Path.DirectorySeparatorChar).ToLowerInvariant() + Path.DirectorySeparatorChar))
 				{
 					return true;
 				}
