@@ -70,8 +70,6 @@ namespace pccleaner.View.Windows
                     viewModel.Done = false;
                     ani.Start();
                 }
-                var top = Top;
-                var left = Left;
                 // The position is polled once a second and saved only when it changes. The last
                 // values move only after a save, so a missing view model retries on the next tick.
                 if (Top != lastTop || Left != lastLeft)
@@ -79,7 +77,7 @@ namespace pccleaner.View.Windows
                     if (viewModel != null)
                     {
                         viewModel.IconLocation = new Point(Left, Top);
-                        ((MainWindowViewModel)viewModel).SaveState(null);
+                        viewModel.SaveState(null);
                         lastTop = Top;
                         lastLeft = Left;
                     }
@@ -165,7 +163,7 @@ namespace pccleaner.View.Windows
             if (ContextMenu == null)
             {
                 ContextMenu = new ContextMenu();
-            };
+            }
             if (ContextMenu.DataContext == null)
             {
                 ContextMenu.DataContext = VMContainer.Get<MainWindowViewModel>();

@@ -69,8 +69,6 @@ namespace pccleaner.View.Windows
                     viewModel.Done = false;
                     ani.Start();
                 }
-                var top = Top;
-                var left = Left;
                 // The position is polled once a second and saved only when it changes. The last
                 // values move only after a save, so a missing view model retries on the next tick.
                 if (Top != lastTop || Left != lastLeft)
@@ -78,7 +76,7 @@ namespace pccleaner.View.Windows
                     if (viewModel != null)
                     {
                         viewModel.IconLocation = new Point(Left, Top);
-                        ((MainWindowViewModel)viewModel).SaveState(null);
+                        viewModel.SaveState(null);
                         lastTop = Top;
                         lastLeft = Left;
                     }
@@ -199,7 +197,7 @@ namespace pccleaner.View.Windows
             if (ContextMenu == null)
             {
                 ContextMenu = new ContextMenu();
-            };
+            }
             if (ContextMenu.DataContext == null)
             {
                 ContextMenu.DataContext = VMContainer.Get<MainWindowViewModel>();

@@ -87,7 +87,6 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 foreach (RuleViewModel r in Rules)
                 {
-                    var time = r.LastRun;
                     if (r.LastRun > _lastRun) { _lastRun = r.LastRun; }
                 }
                 return _lastRun;
@@ -265,7 +264,7 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 if (ovm.CanUndo)
                 {
-                    ovm.UndoCommand.Execute((object)null);
+                    ovm.UndoCommand.Execute(null);
                 }
                 ProgressCurrent++;
             }
@@ -1324,8 +1323,7 @@ namespace pccleaner.ViewModel.ViewModels
                         {
                             if (relatedVM != null)
                             {
-                                UsbFolderViewModel m = (relatedVM as UsbFolderViewModel);
-                                if (m.IsDrive(disk)) { m.Drive = disk; mostRelatedVM = m; }
+                                if (relatedVM.IsDrive(disk)) { relatedVM.Drive = disk; mostRelatedVM = relatedVM; }
                             }
                         }
                     }

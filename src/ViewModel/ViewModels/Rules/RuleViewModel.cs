@@ -30,7 +30,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         /// Handlers are kept out of binary serialization of this [Serializable] class.
         /// </summary>
         [field: NonSerialized]
-        public new event ButtonClicked ButtonClicked;
+        public event ButtonClicked ButtonClicked;
 
 
         /// <summary>
@@ -277,7 +277,6 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         {
             get
             {
-                new List<string>();
                 List<string> folders = new List<string>();
                 foreach (var item in Conditions)
                 {

@@ -96,24 +96,19 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 		/// </summary>
 		public override bool Matches(string filepath)
 		{
-			bool result;
 			try
 			{
 				FileInfo fileInfo = new FileInfo(filepath);
 				if (fileInfo.Exists)
 				{
 					// Strictly greater: a file written exactly the span ago does not match.
-					result = (DateTime.UtcNow - fileInfo.LastWriteTimeUtc > TimeSpans[this.ConditionString]);
-					return result;
+					return DateTime.UtcNow - fileInfo.LastWriteTimeUtc > TimeSpans[this.ConditionString];
 				}
 			}
 			catch (Exception)
 			{
-				result = false;
-				return result;
 			}
-			result = false;
-			return result;
+			return false;
 		}
 	}
 }
