@@ -51,7 +51,7 @@ namespace pccleaner.Helper
         /// <returns></returns>
         public static List<string> FoldersToFiles(List<string> list)
         {
-            List<string> fillThis = new List<string>();
+            List<string> filesInFolders = new List<string>();
             List<string> toRemove = new List<string>();
             foreach (string path in list)
             {
@@ -61,7 +61,7 @@ namespace pccleaner.Helper
                     {
                         // Takes every file below the folder at any depth. An empty folder adds
                         // nothing and simply disappears from the list.
-                        fillThis.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
+                        filesInFolders.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
                         toRemove.Add(path);
                     }
                 }
@@ -73,7 +73,7 @@ namespace pccleaner.Helper
                     toRemove.Add(path);
                 }
             }
-            list.AddRange(fillThis);
+            list.AddRange(filesInFolders);
             // Folders are removed after the loop because changing the list while enumerating it
             // throws. A folder listed twice is removed twice and its files are added twice.
             foreach (var path in toRemove)
@@ -102,39 +102,39 @@ namespace pccleaner.Helper
 
                 var ext = Path.GetExtension(name);
 
-                var endless = name.Remove(name.Length - ext.Length, ext.Length);
+                var nameWithoutExtension = name.Remove(name.Length - ext.Length, ext.Length);
 
-                if (endless.EndsWith(")"))
+                if (nameWithoutExtension.EndsWith(")"))
                 {
                     int number = -1;
                     try
                     {
                         // Returns -1 when the text in the last brackets is not an integer, so
                         // "notes (draft)" becomes "notes (draft) (2)".
-                        int currentIndex = GetLastNumberInBracketsFromString(endless);
+                        int currentIndex = GetLastNumberInBracketsFromString(nameWithoutExtension);
                         // there is no number in the last brackets
                         if (currentIndex == -1)
                         {
-                            endless = endless + " (2)";
-                            return FileCopiedFileName(endless + ext, existingStrings);
+                            nameWithoutExtension = nameWithoutExtension + " (2)";
+                            return FileCopiedFileName(nameWithoutExtension + ext, existingStrings);
                         }
                         number = currentIndex + 1;
                         // Cuts at the last '(' and keeps the space before it, so "report (2)"
                         // becomes "report (3)".
-                        endless = endless.Remove(name.LastIndexOf('(')) + "(" + number + ")";
+                        nameWithoutExtension = nameWithoutExtension.Remove(name.LastIndexOf('(')) + "(" + number + ")";
                     }
                     catch (Exception)
                     {
                         // If renumbering fails, the name built so far is returned without being
                         // checked against existingStrings.
-                        return endless + ext;
+                        return nameWithoutExtension + ext;
                     }
-                    return FileCopiedFileName(endless + ext, existingStrings);
+                    return FileCopiedFileName(nameWithoutExtension + ext, existingStrings);
                 }
                 else
                 {
-                    endless = endless + " (2)";
-                    return FileCopiedFileName(endless + ext, existingStrings);
+                    nameWithoutExtension = nameWithoutExtension + " (2)";
+                    return FileCopiedFileName(nameWithoutExtension + ext, existingStrings);
                 }
             }
             catch (Exception ex)
@@ -155,10 +155,10 @@ namespace pccleaner.Helper
             var lastIndex = name.LastIndexOf(')');
 
             // Without a '(' the search starts at index 0 and the whole text before ')' is parsed.
-            String currentHolder = name.Substring(firstIndex + 1, lastIndex - (firstIndex + 1));
+            String numberText = name.Substring(firstIndex + 1, lastIndex - (firstIndex + 1));
             try
             {
-                return int.Parse(currentHolder);
+                return int.Parse(numberText);
             }
             catch (Exception)
             {
@@ -340,7 +340,7 @@ namespace pccleaner.Helper
             // Resolve shortcuts to directory
             dialog.NavigateToShortcut = true;
 
-            // Initial File File
+            // Initial file name
             if (defaultName != null)
             {
                 dialog.DefaultFileName = defaultName;
@@ -394,7 +394,7 @@ namespace pccleaner.Helper
             // Resolve shortcuts to directory
             dialog.NavigateToShortcut = true;
 
-            // Initial File File
+            // Initial file name
             if (defaultName != null)
             {
                 dialog.DefaultFileName = defaultName;
@@ -437,7 +437,7 @@ namespace pccleaner.Helper
             // Resolve shortcuts to directory
             dialog.NavigateToShortcut = true;
 
-            // Initial File File
+            // Initial file name
             if (defaultName != null)
             {
                 dialog.DefaultFileName = defaultName;

@@ -89,10 +89,10 @@ namespace pccleaner.Helper.Collections
                 {
                     // The item is captured before removal so the notification can carry it with
                     // its old index.
-                    var letzte = this.list[index];
+                    var removedItem = this.list[index];
                     this.list.RemoveAt(index);
                     this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove,
-                        letzte, index));
+                        removedItem, index));
                 }
             }
             else

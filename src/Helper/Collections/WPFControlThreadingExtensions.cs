@@ -6,14 +6,14 @@ namespace pccleaner.Helper.Collections
     public static class WPFControlThreadingExtensions
     {
          /// <summary>
-         /// Runs dotIt directly on the dispatcher thread; otherwise blocks until it has run.
+         /// Runs action directly on the dispatcher thread; otherwise blocks until it has run.
          /// </summary>
-         public static void InvokeIfRequired(this Dispatcher disp, Action dotIt, DispatcherPriority priority)
+         public static void InvokeIfRequired(this Dispatcher dispatcher, Action action, DispatcherPriority priority)
          {
-             if(disp.Thread !=System.Threading.Thread.CurrentThread)
-                 disp.Invoke(priority, dotIt);
+             if(dispatcher.Thread !=System.Threading.Thread.CurrentThread)
+                 dispatcher.Invoke(priority, action);
              else 
-                 dotIt();
+                 action();
 
          }
     }

@@ -19,7 +19,7 @@ namespace pccleaner.Model.Rules
         /// Builds the four built-in type rules plus the desktop and downloads sources. Nothing
         /// checks for existing entries, so a second call adds duplicates.
         /// </summary>
-        public static void CreateDefaultLanvenexRules(MainWindowViewModel mod)
+        public static void CreateDefaultLanvenexRules(MainWindowViewModel mainViewModel)
         {
             //pictures
             var pictures = new RuleViewModel();
@@ -71,10 +71,10 @@ namespace pccleaner.Model.Rules
 
 
             // Rules are added in this order: pictures, music, videos, documents.
-            mod.Rules.Add(pictures);
-            mod.Rules.Add(music);
-            mod.Rules.Add(videos);
-            mod.Rules.Add(doc);
+            mainViewModel.Rules.Add(pictures);
+            mainViewModel.Rules.Add(music);
+            mainViewModel.Rules.Add(videos);
+            mainViewModel.Rules.Add(doc);
 
 
             // Standard folders
@@ -86,8 +86,8 @@ namespace pccleaner.Model.Rules
             // helper.
             downloadSource.Path = FileHelper.GetDownloadFolderPath();
 
-            mod.Sources.Add(desktopSource);
-            mod.Sources.Add(downloadSource);
+            mainViewModel.Sources.Add(desktopSource);
+            mainViewModel.Sources.Add(downloadSource);
             // Only the rules are registered with VMContainer, after they are added to the model;
             // the sources are not.
             VMContainer.Add(pictures);

@@ -128,7 +128,7 @@ namespace pccleaner.View.Windows
             if (timer == null)
             {
                 timer = new System.Timers.Timer(1000);
-                timer.Elapsed += (senderd, ed) =>
+                timer.Elapsed += (timerSender, args) =>
                 {
                     HandleTimer();
                 };

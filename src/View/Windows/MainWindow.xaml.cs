@@ -34,14 +34,14 @@ namespace pccleaner.View.Windows
             this.appInformation = appInformation;
         }
 
-        private void ViewModelChanged(ViewModelEventEnum arg1, object arg2)
+        private void ViewModelChanged(ViewModelEventEnum eventType, object viewModel)
         {
-            switch (arg1)
+            switch (eventType)
             {
                 case ViewModelEventEnum.Added:
                     // Only Added swaps the DataContext; Removed leaves the current one
                     // in place.
-                    DataContext = arg2;
+                    DataContext = viewModel;
                     break;
 
                 case ViewModelEventEnum.Removed:

@@ -595,8 +595,8 @@ namespace pccleaner.ViewModel.ViewModels
             // counted and the files listed below.
             ProgressStartWorking(0);
 
-            List<RuleViewModel> ValidLanvenexRules = new List<RuleViewModel>();
-            List<RuleViewModel> ManualRules = new List<RuleViewModel>();
+            List<RuleViewModel> validLanvenexRules = new List<RuleViewModel>();
+            List<RuleViewModel> manualRules = new List<RuleViewModel>();
 
             foreach (RuleViewModel ruleViewModel in (IEnumerable<RuleViewModel>)rules ?? Rules)
             {
@@ -613,11 +613,11 @@ namespace pccleaner.ViewModel.ViewModels
                     // manual rules.
                     if (ruleViewModel.PredefinedCobiRule)
                     {
-                        ValidLanvenexRules.Add(ruleViewModel);
+                        validLanvenexRules.Add(ruleViewModel);
                     }
                     else
                     {
-                        ManualRules.Add(ruleViewModel);
+                        manualRules.Add(ruleViewModel);
                     }
                 }
             }
@@ -663,12 +663,12 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 List<FileOperationViewModel> additionalOperations = new List<FileOperationViewModel>();
 
-                foreach (RuleViewModel ruleViewModel in ValidLanvenexRules)
+                foreach (RuleViewModel ruleViewModel in validLanvenexRules)
                 {
                     ruleViewModel.ExecuteActionsOn(fileOperations, defaultSourcesOperations, additionalOperations, allowDeletes, fromDesktopIcon, oneSourceUsed);
                 }
 
-                foreach (RuleViewModel ruleViewModel in ManualRules)
+                foreach (RuleViewModel ruleViewModel in manualRules)
                 {
                     ruleViewModel.ExecuteActionsOn(fileOperations, defaultSourcesOperations, additionalOperations, allowDeletes, fromDesktopIcon);
                 }
@@ -744,7 +744,7 @@ namespace pccleaner.ViewModel.ViewModels
                 InvokePropertyChanged("HasLogs");
 
 
-                bool oneSuccesful = false;
+                bool oneSuccessful = false;
                 foreach (FileOperationViewModel log in operationsToBeShown)
                 {
                     // Only entries without exceptions count as cleaned files, but operations and
@@ -752,14 +752,14 @@ namespace pccleaner.ViewModel.ViewModels
                     if (log.Exceptions.Count == 0)
                     {
                         NumberFiles++;
-                        oneSuccesful = true;
+                        oneSuccessful = true;
                     }
 
                     NumberFileOperations += log.FileOperations;
                     if (log.BytesSaved > 0) { BytesSaved += log.BytesSaved; }
                 }
 
-                if (oneSuccesful == true)
+                if (oneSuccessful == true)
                 {
                     // A run started from the desktop icon sets NotAwaitingAnimation. That run only
                     // clears the flag and does not set Done, so it does not trigger the completion
@@ -780,11 +780,11 @@ namespace pccleaner.ViewModel.ViewModels
             // Originals are deleted only after all operations of the run are evaluated, for every
             // operation that asks for it, including those not shown in the log. A file that is
             // already gone is skipped.
-            foreach (FileOperationViewModel rule in operationViewModelList)
+            foreach (FileOperationViewModel operation in operationViewModelList)
             {
-                if (rule.DeleteOriginalAfterOperations)
+                if (operation.DeleteOriginalAfterOperations)
                 {
-                    FileInfo fi = new FileInfo(rule.StartingPath);
+                    FileInfo fi = new FileInfo(operation.StartingPath);
                     if (fi.Exists)
                         fi.Delete();
                 }
@@ -953,16 +953,16 @@ namespace pccleaner.ViewModel.ViewModels
             Console.WriteLine("ExportRule");
             RuleViewModel newRule = new RuleViewModel(vMtoDuplicate, Rules);
 
-            string name0 = newRule.Name;
+            string name = newRule.Name;
 
             // Cuts the part starting at the last "(" and the character before it. For example,
             // "Photos (2)" becomes "Photos". The name must contain "(" at position one or later,
             // or Substring throws.
-            name0 = name0.Substring(0, name0.LastIndexOf("(") - 1);
+            name = name.Substring(0, name.LastIndexOf("(") - 1);
 
-            newRule.Name = name0;
+            newRule.Name = name;
 
-            string exportPath = FileHelper.ShowFileSaveDialog(null, AbstractApplication.Language.GetTranslation("pccleaner.Vms.Settings.ChooseExportRuleFile"), name0 + ".rule");
+            string exportPath = FileHelper.ShowFileSaveDialog(null, AbstractApplication.Language.GetTranslation("pccleaner.Vms.Settings.ChooseExportRuleFile"), name + ".rule");
 
 
             MainWindowViewModel mainVM = VMContainer.Get<MainWindowViewModel>();
@@ -1245,14 +1245,14 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 DriveInfo disk = new DriveInfo(drive);
 
-                foreach (FolderViewModel tmp in Sources)
+                foreach (FolderViewModel source in Sources)
                 {
-                    if (tmp is UsbFolderViewModel)
+                    if (source is UsbFolderViewModel)
                     {
-                        UsbFolderViewModel m = (tmp as UsbFolderViewModel);
-                        if (m.CurrentDriveLetter != null && m.CurrentDriveLetter.Contains(drive))
+                        UsbFolderViewModel usbSource = (source as UsbFolderViewModel);
+                        if (usbSource.CurrentDriveLetter != null && usbSource.CurrentDriveLetter.Contains(drive))
                         {
-                            m.Drive = null;
+                            usbSource.Drive = null;
                         }
                     }
                 }
@@ -1287,12 +1287,12 @@ namespace pccleaner.ViewModel.ViewModels
                     {
                         Console.WriteLine("Label: " + disk.VolumeLabel + ", Format: " + disk.DriveFormat + ", Size: " + disk.TotalSize + ", Type: " + disk.DriveType);
 
-                        foreach (FolderViewModel tmp in Sources)
+                        foreach (FolderViewModel source in Sources)
                         {
-                            if (tmp is UsbFolderViewModel)
+                            if (source is UsbFolderViewModel)
                             {
-                                UsbFolderViewModel m = (tmp as UsbFolderViewModel);
-                                if (m.IsDrive(disk)) { m.Drive = disk; mostRelatedVM = m; }
+                                UsbFolderViewModel usbSource = (source as UsbFolderViewModel);
+                                if (usbSource.IsDrive(disk)) { usbSource.Drive = disk; mostRelatedVM = usbSource; }
                             }
                         }
                     }
@@ -1401,13 +1401,13 @@ namespace pccleaner.ViewModel.ViewModels
             {
                 if (folder is UsbFolderViewModel)
                 {
-                    UsbFolderViewModel m = (folder as UsbFolderViewModel);
+                    UsbFolderViewModel usbSource = (folder as UsbFolderViewModel);
 
                     DriveInfo[] drives = DriveInfo.GetDrives();
 
                     foreach (var disk in drives)
                     {
-                        if (m.IsDrive(disk)) { m.Drive = disk; }
+                        if (usbSource.IsDrive(disk)) { usbSource.Drive = disk; }
                     }
                 }
             }
@@ -1420,18 +1420,18 @@ namespace pccleaner.ViewModel.ViewModels
         /// </summary>
         public void RemoveOldUndoneLogs()
         {
-            var linq = new List<FileOperationViewModel>();
+            var oldLogs = new List<FileOperationViewModel>();
             foreach (FileOperationViewModel log in Logs)
             {
                 if (!(log.CanUndo))
                 {
                     if (System.DateTime.Now - log.Finished > new TimeSpan(12, 0, 0))
                     {
-                        linq.Add(log);
+                        oldLogs.Add(log);
                     }
                 }
             }
-            foreach (FileOperationViewModel ovm in linq)
+            foreach (FileOperationViewModel ovm in oldLogs)
             {
                 // This very entry: Equals compares StartingPath, which a newer entry can share.
                 Logs.RemoveAt(Logs.ToList().FindIndex(log => ReferenceEquals(log, ovm)));

@@ -216,7 +216,7 @@ namespace pccleaner.ViewModel.ViewModels
         /// Input is normalized before it is added: " .png " becomes "png". Input that normalizes to
         /// nothing is dropped and the input box is left as typed.
         /// </summary>
-        private void AddExtension(Object typ)
+        private void AddExtension(Object obj)
         {
             if (String.IsNullOrWhiteSpace(ConditionString))
             {
@@ -245,9 +245,9 @@ namespace pccleaner.ViewModel.ViewModels
 
             // The duplicate check against pending entries ignores case. A duplicate only clears
             // the input box and saves nothing.
-            foreach (var emptyCheck in NewExtensionsView)
-                if (!String.IsNullOrWhiteSpace(emptyCheck.Extension))
-                    if (emptyCheck.Extension.ToLowerInvariant() == newExtensionViewModel.Extension.ToLowerInvariant())
+            foreach (var pendingExtension in NewExtensionsView)
+                if (!String.IsNullOrWhiteSpace(pendingExtension.Extension))
+                    if (pendingExtension.Extension.ToLowerInvariant() == newExtensionViewModel.Extension.ToLowerInvariant())
                     {
                         this.ConditionString = "";
                         return;

@@ -323,17 +323,17 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
                 foreach (var file in allfiles)
                 {
-                    bool addofile = true;
+                    bool addFile = true;
                     foreach (var item in Conditions)
                     {
                         // Every condition must match. With no conditions every listed file is
                         // included.
                         if (!item.Matches(file))
                         {
-                            addofile = false;
+                            addFile = false;
                         }
                     }
-                    if (addofile)
+                    if (addFile)
                     {
                         files.Add(file);
                     }
@@ -356,7 +356,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
             foreach (var file in files)
             {
-                bool addofile = true;
+                bool addFile = true;
                 foreach (var item in Conditions)
                 {
                     if (item is FileInFolderCondition && alwaysIgnoreFolderConditions)
@@ -365,10 +365,10 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                     }
                     else if (!item.Matches(file.Path))
                     {
-                        addofile = false;
+                        addFile = false;
                     }
                 }
-                if (addofile)
+                if (addFile)
                 {
                     affectedFiles.Add(file);
                 }
@@ -389,7 +389,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
             foreach (var file in files)
             {
-                bool addofile = true;
+                bool addFile = true;
                 foreach (var item in Conditions)
                 {
                     if (item is FileInFolderCondition && alwaysIgnoreFolderConditions)
@@ -398,10 +398,10 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                     }
                     else if (!item.Matches(file))
                     {
-                        addofile = false;
+                        addFile = false;
                     }
                 }
-                if (addofile)
+                if (addFile)
                 {
                     affectedFiles.Add(file);
                 }
@@ -570,29 +570,30 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         }
 
         /// <summary>
-        /// vMtoDuplicate must be null or a RuleViewModel. Any other object leaves tempvm null and
-        /// the first access throws. Null builds a new blank rule named from the "New" resource.
+        /// vMtoDuplicate must be null or a RuleViewModel. Any other object leaves ruleToDuplicate
+        /// null and the first access throws. Null builds a new blank rule named from the "New"
+        /// resource.
         /// </summary>
         public RuleViewModel(object vMtoDuplicate, ConcurrentObservableList<RuleViewModel> existingRules)
         {
             if (vMtoDuplicate != null)
             {
-                RuleViewModel tempvm = vMtoDuplicate as RuleViewModel;
-                Name = CopiedName(tempvm.Name, existingRules);
+                RuleViewModel ruleToDuplicate = vMtoDuplicate as RuleViewModel;
+                Name = CopiedName(ruleToDuplicate.Name, existingRules);
 
-                Icon = tempvm.Icon;
-                Active = tempvm.Active;
-                UseOnDesktopIcon=tempvm.UseOnDesktopIcon;
-                UseOnDefaultFolders = tempvm.UseOnDefaultFolders;
+                Icon = ruleToDuplicate.Icon;
+                Active = ruleToDuplicate.Active;
+                UseOnDesktopIcon=ruleToDuplicate.UseOnDesktopIcon;
+                UseOnDefaultFolders = ruleToDuplicate.UseOnDefaultFolders;
 
-                foreach (var item in tempvm.Conditions)
+                foreach (var item in ruleToDuplicate.Conditions)
                 {
                     // Conditions and actions go through Clone, so the copy does not hold the
                     // source rule's instances.
                     Conditions.Add(item.Clone());
                 }
 
-                foreach (var item in tempvm.Actions)
+                foreach (var item in ruleToDuplicate.Actions)
                 {
                     Actions.Add(item.Clone());
                 }
@@ -600,8 +601,8 @@ namespace pccleaner.ViewModel.ViewModels.Rules
             }
             else
             {
-                string newcomment = System.Windows.Application.Current.FindResource("pccleaner.backgroundcode.New") as string;
-                Name = CopiedName(newcomment, existingRules);
+                string newName = System.Windows.Application.Current.FindResource("pccleaner.backgroundcode.New") as string;
+                Name = CopiedName(newName, existingRules);
                 Icon = IconType.Document;
                 UseOnDefaultFolders = true;
             }
@@ -943,7 +944,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                     {
                         (instance as CBFileKindCondition).ConditionString = AbstractApplication.Language.GetTranslation("pccleaner.DocumentTypes.Document");
                         (instance as CBFileKindCondition).SelectedIndex =0;
-                        (instance as CBFileKindCondition).Initialize(Free: true, enabledExtensions: true);
+                        (instance as CBFileKindCondition).Initialize(free: true, enabledExtensions: true);
                     }
                 }
                 // The panel closes only on the Type path. Adding a ready instance leaves the popup

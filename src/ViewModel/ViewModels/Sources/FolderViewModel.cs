@@ -114,8 +114,8 @@ namespace pccleaner.ViewModel.ViewModels.Sources
                 this.SetProperty(ref _desiredAutomationOn, value);
                 // Reading AutomationOn here is what starts or stops the watcher. The change notice
                 // and the save follow.
-                var isTrue = AutomationOn;
-                System.Console.WriteLine("Automation for path " + this.Path + " is now " + isTrue);
+                var automationOn = AutomationOn;
+                System.Console.WriteLine("Automation for path " + this.Path + " is now " + automationOn);
                 InvokePropertyChanged("AutomationOn");
                 VMContainer.Get<MainWindowViewModel>().SaveState(null);
             }

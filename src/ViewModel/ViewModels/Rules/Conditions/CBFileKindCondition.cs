@@ -157,9 +157,9 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 			}
 		}
 
-		public CBFileKindCondition(bool Free = true, bool enabledExtensions = true)
+		public CBFileKindCondition(bool free = true, bool enabledExtensions = true)
 		{
-			Initialize(Free, enabledExtensions);
+			Initialize(free, enabledExtensions);
 		}
 
 		public CBFileKindCondition()
@@ -171,23 +171,23 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 		/// SelectedIndex is set before Initialize, so ResetFileTypes runs twice, and the setter
 		/// calls SaveState on the main window during construction.
 		/// </summary>
-		public CBFileKindCondition(FileKind type, bool Free = true, bool enabledExtensions = true)
+		public CBFileKindCondition(FileKind type, bool free = true, bool enabledExtensions = true)
 		{
 			SelectedIndex = (int)type;
-			Initialize(Free, enabledExtensions);
+			Initialize(free, enabledExtensions);
 		}
 
 		/// <summary>
-		/// Takes Free; enabledExtensions is not used.
+		/// Takes free; enabledExtensions is not used.
 		/// </summary>
-		public void Initialize(bool Free = true, bool enabledExtensions = true)
+		public void Initialize(bool free = true, bool enabledExtensions = true)
 		{
-			_free = Free;
+			_free = free;
 			ResetFileTypes();
 		}
 
 		/// <summary>
-		/// Index follows the FileKinds order: 0 document, 1 picture, 2 audio, 3video, 4 misc; any
+		/// Index follows the FileKinds order: 0 document, 1 picture, 2 audio, 3 video, 4 misc; any
 		/// other index yields an empty list. Falls back to the built-in lists while no main window
 		/// is registered.
 		/// </summary>
