@@ -20,7 +20,7 @@ namespace pccleaner.Helper
 
         public static readonly AbDefault.ViewModel.Commands.ShowApplicationCommand ShowApplication = new AbDefault.ViewModel.Commands.ShowApplicationCommand();
 
-        public static readonly pccleaner.ViewModel.Commands.MinimizeApplicationCommand MinimzeApplication = new pccleaner.ViewModel.Commands.MinimizeApplicationCommand();
+        public static readonly pccleaner.ViewModel.Commands.MinimizeApplicationCommand MinimizeApplication = new pccleaner.ViewModel.Commands.MinimizeApplicationCommand();
 
         public static readonly pccleaner.ViewModel.Commands.ToggleApplicationSizeCommand ToggleApplication = new pccleaner.ViewModel.Commands.ToggleApplicationSizeCommand();
 

@@ -133,7 +133,7 @@ namespace pccleaner.Helper
             _downloadItem.DownloadAsync();
         }
 
-        private string FindInstallLoation()
+        private string FindInstallLocation()
         {
             return null;
         }

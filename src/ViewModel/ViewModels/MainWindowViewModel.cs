@@ -159,8 +159,8 @@ namespace pccleaner.ViewModel.ViewModels
         public int ProgressTarget { get => _progressTarget; set { SetProperty<int>(ref _progressTarget, value, "ProgressTarget"); InvokePropertyChanged("ProgressValue"); InvokePropertyChanged("ProgressText"); InvokePropertyChanged("ProgressBarVisibility"); } }
 
         [NonSerialized]
-        int _progressMultiplyer = 0;
-        public int ProgressMultiplyer { get => _progressMultiplyer; set => SetProperty<int>(ref _progressMultiplyer, value, "ProgressMultiplyer"); }
+        int _progressMultiplier = 0;
+        public int ProgressMultiplier { get => _progressMultiplier; set => SetProperty<int>(ref _progressMultiplier, value, "ProgressMultiplier"); }
 
         [NonSerialized]
         int _progressCurrent = 0;
@@ -608,7 +608,7 @@ namespace pccleaner.ViewModel.ViewModels
                 {
                     // Counts one progress step per file for each rule that will run, so the target
                     // below is files × rules. For example, 40 files and 3 rules give 120 steps.
-                    ProgressMultiplyer++;
+                    ProgressMultiplier++;
                     // Predefined rules go in their own list so they always run before the user's
                     // manual rules.
                     if (ruleViewModel.PredefinedCobiRule)
@@ -654,8 +654,8 @@ namespace pccleaner.ViewModel.ViewModels
             // Only the predefined rules are told whether exactly one source was cleaned.
             if (sources != null && sources.Count == 1) { oneSourceUsed = true; }
 
-            ProgressTarget += fileOperations.Count * ProgressMultiplyer;
-            ProgressTarget += defaultSourcesOperations.Count * ProgressMultiplyer;
+            ProgressTarget += fileOperations.Count * ProgressMultiplier;
+            ProgressTarget += defaultSourcesOperations.Count * ProgressMultiplier;
 
             // Rules run off the UI thread so the window stays responsive. Everything that touches
             // bound collections or shows dialogs is done afterwards through the Dispatcher.
@@ -817,7 +817,7 @@ namespace pccleaner.ViewModel.ViewModels
         {
             Working = true;
             // A new run counts its rules and its progress from nothing.
-            ProgressMultiplyer = 0;
+            ProgressMultiplier = 0;
             _progressValue = 0;
             ProgressTarget = targetedSteps;
             ProgressCurrent = 0;

@@ -36,7 +36,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         /// <summary>
         /// Handlers subscribed through the interface go to MainWindowViewModel.ButtonClicked. They
         /// are not attached to the ButtonClicked event declared above, which is the one Close and
-        /// CloseandStay raise.
+        /// CloseAndStay raise.
         /// </summary>
         event ButtonClicked IAbMessageBoxResultCommand.ButtonClicked
         {
@@ -92,7 +92,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 
 
 
-		public System.Windows.Visibility ShowSeperator
+		public System.Windows.Visibility ShowSeparator
 		{
 			get
 			{
@@ -803,7 +803,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
             return FileOperationViewModel.CreateFileOperations(files, allowDeletes);
         }
 
-        public void updateUi()
+        public void UpdateUi()
         {
             InvokePropertyChanged("ExpertSettingsOpen");
             InvokePropertyChanged("ExpertSettingsClosed");
@@ -949,7 +949,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                 }
                 // The panel closes only on the Type path. Adding a ready instance leaves the popup
                 // open.
-                CloseandStay(this);
+                CloseAndStay(this);
             }
 
             SaveState();
@@ -988,7 +988,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                 }
             }
             InvokePropertyChanged("Actions");
-            CloseandStay(this);
+            CloseAndStay(this);
             SaveState();
         }
 
@@ -1031,7 +1031,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
         }
 
         /// <summary>
-        /// Closes the popup and navigates away. CloseandStay does the same without navigating.
+        /// Closes the popup and navigates away. CloseAndStay does the same without navigating.
         /// </summary>
         private void Close(object obj)
         {
@@ -1042,7 +1042,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
             main.NavigateCommand.Execute(null);
         }
 
-        private void CloseandStay(object obj)
+        private void CloseAndStay(object obj)
         {
             System.Console.WriteLine("Close");
             ButtonClicked?.Invoke(MessageBoxResult.OK, new MessageBoxResultArgs(MessageBoxResult.OK));
@@ -1058,7 +1058,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
             Icon = IconType.Document;
             FreeRule = true;
             VMContainer.Get<MainWindowViewModel>().Rules.Add(this);
-            CloseandStay(this);
+            CloseAndStay(this);
         }
 
         /// <summary>
@@ -1077,7 +1077,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 			action.ActionString = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 			Actions.Add(action);
 			VMContainer.Get<MainWindowViewModel>().Rules.Add(this);
-			CloseandStay(this);
+			CloseAndStay(this);
 		}
 
 		private void MusicRule(object showableVM)
@@ -1091,7 +1091,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 			action.ActionString = Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
 			Actions.Add(action);
 			VMContainer.Get<MainWindowViewModel>().Rules.Add(this);
-			CloseandStay(this);
+			CloseAndStay(this);
 		}
 
 		private void VideoRule(object showableVM)
@@ -1105,7 +1105,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 			action.ActionString = Environment.GetFolderPath(Environment.SpecialFolder.MyVideos);
 			Actions.Add(action);
 			VMContainer.Get<MainWindowViewModel>().Rules.Add(this);
-			CloseandStay(this);
+			CloseAndStay(this);
 		}
 
 		private void DocumentRule(object showableVM)
@@ -1120,7 +1120,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
 			action.ActionString = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 			Actions.Add(action);
 			VMContainer.Get<MainWindowViewModel>().Rules.Add(this);
-			CloseandStay(this);
+			CloseAndStay(this);
 		}
 
 		private void ImportRule(object importRule)
