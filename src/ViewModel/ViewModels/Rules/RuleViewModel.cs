@@ -943,7 +943,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules
                     else if (t == typeof(CBFileKindCondition))
                     {
                         (instance as CBFileKindCondition).ConditionString = AbstractApplication.Language.GetTranslation("pccleaner.DocumentTypes.Document");
-                        (instance as CBFileKindCondition).SelectedIndex =0;
+                        (instance as CBFileKindCondition).SelectedIndex = (int)FileKind.Document;
                         (instance as CBFileKindCondition).Initialize(free: true, enabledExtensions: true);
                     }
                 }

@@ -195,7 +195,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 		{
 			switch (SelectedIndex)
 			{
-				case 0:
+				case (int)FileKind.Document:
 				{
 					MainWindowViewModel mainWindow = VMContainer.Get<MainWindowViewModel>();
 					if (mainWindow == null)
@@ -205,7 +205,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 					return mainWindow.Extensions.DocumentExtensions;
 				}
 
-				case 1:
+				case (int)FileKind.Image:
 				{
 					MainWindowViewModel mainWindow = VMContainer.Get<MainWindowViewModel>();
 					if (mainWindow == null)
@@ -215,7 +215,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 					return mainWindow.Extensions.ImageExtensions;
 				}
 
-				case 2:
+				case (int)FileKind.Audio:
 				{
 					MainWindowViewModel mainWindow = VMContainer.Get<MainWindowViewModel>();
 					if (mainWindow == null)
@@ -225,7 +225,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 					return mainWindow.Extensions.AudioExtensions;
 				}
 
-				case 3:
+				case (int)FileKind.Video:
 				{
 					MainWindowViewModel mainWindow = VMContainer.Get<MainWindowViewModel>();
 					if (mainWindow == null)
@@ -235,7 +235,7 @@ namespace pccleaner.ViewModel.ViewModels.Rules.Conditions
 					return mainWindow.Extensions.VideoExtensions;
 				}
 
-				case 4:
+				case (int)FileKind.Misc:
 				{
 					MainWindowViewModel mainWindow = VMContainer.Get<MainWindowViewModel>();
 					if (mainWindow == null)
