@@ -2,7 +2,6 @@ using pccleaner.ViewModel.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using System.Timers;
 using System.Windows;
@@ -94,45 +93,10 @@ namespace pccleaner.View.Windows
                 // Note that you can have more than one file.
 
                 List<string> files = new List<string>((string[])e.Data.GetData(DataFormats.FileDrop));
-                List<string> files_from_directories = GetFilesFromDirectories(files);
+                List<string> files_from_directories = Helper.FileHelper.FoldersToFiles(files);
 
                 VMContainer.Get<MainWindowViewModel>().ExecuteAllRulesFromDesktopIcon(new List<string>(files_from_directories));
             }
-        }
-        /// <summary>
-        /// Replaces each directory in the given list with every file beneath it, recursively, and
-        /// returns that same list. Dropped files keep their order, and expanded files follow them.
-        /// </summary>
-        private List<string> GetFilesFromDirectories(List<string> list)
-        {
-            List<string> new_files = new List<string>();
-            List<string> to_remove = new List<string>();
-            foreach (var path in list)
-            {
-                try
-                {
-                    if ((File.GetAttributes(path) & FileAttributes.Directory) == FileAttributes.Directory)
-                    {
-                        new_files.AddRange(new List<string>(Directory.GetFiles(path, "*", SearchOption.AllDirectories)));
-                        to_remove.Add(path);
-                    }
-                }
-                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-                {
-                    // A path that is gone, or a folder with a part the user may not read, is
-                    // left out and logged, so the rest of the drop is still handled.
-                    Helper.LogHelper.LogError(ex);
-                    to_remove.Add(path);
-                }
-            }
-            list.AddRange(new_files);
-            // Directories are removed after the loop because the list cannot change while it is
-            // being enumerated.
-            foreach (var item in to_remove)
-            {
-                list.Remove(item);
-            }
-            return list;
         }
 
         private void Grid_Initialized(object sender, EventArgs e)
